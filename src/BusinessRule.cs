@@ -115,7 +115,7 @@ namespace VALNEVIK.Huxley.ValidationFramework
         /// Validated property's name
         /// </summary>
         [ReadOnly(true)]
-        public string PropertyName { get; protected set; }
+        public string PropertyName { get; set; }
 
         /// <summary>
         /// The validation delegate that is assigned to ValidationHandler
@@ -165,7 +165,7 @@ namespace VALNEVIK.Huxley.ValidationFramework
         /// Gets or sets a truly unique code for this rule.
         /// </summary>
         [ReadOnly(true)]
-        public ValidationCodes ValidationCode { get; protected set; }
+        public ValidationCodes ValidationCode { get; set; }
 
         #region Get Name
 
@@ -173,7 +173,7 @@ namespace VALNEVIK.Huxley.ValidationFramework
         /// Property name must not contain spaces
         /// </summary>
         [ReadOnly(true)]
-        public virtual string Name { get; private set; }
+        public virtual string Name { get; set; }
 
         #endregion
 

@@ -1019,8 +1019,7 @@ namespace VALNEVIK.Huxley.ValidationFramework
 
         if (value == 0.0)
         {
-          // This double rule reports the decimal not-zero code.
-          e.Result.Code = SetResultCode(e.Rule.ValidationCode, ValidationCodes.BusinessRuleDecimalNotZero);
+          e.Result.Code = SetResultCode(e.Rule.ValidationCode, ValidationCodes.DoubleNotZero);
           return false;
         }
       }

@@ -13,7 +13,7 @@ namespace VALNEVIK.Huxley.ValidationFramework
         /// Throws if target is null, and also if no matching property exists, because FindProperty
         /// then returns null.
         /// </summary>
-        public static object GetPropertyValue(object target, string methodName)
+        public static object GetPropertyValue(this object target, string methodName)
         {
             var property = FindProperty(target.GetType(), methodName);
             return property.GetValue(target, null);
