@@ -8,6 +8,33 @@ namespace VALNEVIK.Huxley.ValidationFramework.Tests
 {
     public class BusinessRuleTests
     {
+        private interface IHasCode
+        {
+            string Code { get; }
+        }
+
+        private class Base : IHasCode
+        {
+            public string Title { get; set; } = "base title";
+
+            string IHasCode.Code
+            {
+                get { return "explicit code"; }
+            }
+        }
+
+        private class Derived : Base
+        {
+            public string Own { get; set; } = "own";
+        }
+
+        private static bool SetsWarning(object businessObject, BusinessRuleArgs e)
+        {
+            e.Result.Code = ValidationCodes.UpperCaseRequired;
+            e.Result.Severity = Severity.Warning;
+            return false;
+        }
+
         private static bool ThrowsNullReference(object businessObject, BusinessRuleArgs e)
         {
             throw new NullReferenceException();
@@ -47,6 +74,31 @@ namespace VALNEVIK.Huxley.ValidationFramework.Tests
 
             var exception = Assert.Throws<NullReferenceException>(() => rule.ValidateRule(new Customer()).ToList());
             Assert.Contains("Name_ThrowsNullReference", exception.Message);
+        }
+    
+        [Theory]
+        [InlineData("Own", "own")]
+        [InlineData("Title", "base title")]
+        [InlineData("Code", "explicit code")]
+        public void GetPropertyValueReadsPublicInheritedAndExplicitProperties(string propertyName, string value)
+        {
+            Assert.Equal(value, new Derived().GetPropertyValue(propertyName));
+        }
+
+        [Fact]
+        public void GetPropertyValueOfMissingPropertyThrows()
+        {
+            Assert.Throws<NullReferenceException>(() => new Derived().GetPropertyValue("Missing"));
+        }
+
+        [Theory]
+        [InlineData(true, Severity.Warning)]
+        [InlineData(false, Severity.Error)]
+        public void HandlerSeverityKeptOnlyWithUseFunctionSeverity(bool useFunctionSeverity, Severity severity)
+        {
+            var rule = new BusinessRule(SetsWarning, Severity.Error, "Name", "", default(RuleType), ValidationCodes.None, useFunctionSeverity);
+
+            Assert.Equal(severity, Assert.Single(rule.ValidateRule(new Customer())).Severity);
         }
     }
 }
