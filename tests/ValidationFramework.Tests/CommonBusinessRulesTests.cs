@@ -19,11 +19,19 @@ namespace VALNEVIK.Huxley.ValidationFramework.Tests
             public decimal Value { get; set; }
         }
 
-        private static BusinessRule Rule(string method, params string[] parameters)
+        /// <summary>
+        /// A rule on Holder.Value from the named CommonBusinessRules method, with one parameter
+        /// unless it is null.
+        /// </summary>
+        private static BusinessRule Rule(string method, string parameter)
         {
             var handler = (BusinessRuleHandler) Delegate.CreateDelegate(typeof(BusinessRuleHandler), typeof(CommonBusinessRules).GetMethod(method));
             var rule = new BusinessRule(handler, "Value", "");
-            rule.Params.AddRange(parameters.Select(x => new RuleParameter { Name = "Length", Value = x }));
+            if (parameter != null)
+            {
+                rule.Params.Add(new RuleParameter { Name = "Length", Value = parameter });
+            }
+
             return rule;
         }
 
@@ -142,7 +150,7 @@ namespace VALNEVIK.Huxley.ValidationFramework.Tests
         [MemberData(nameof(Cases))]
         public void RuleGivesCodeAndLimit(string method, object value, string parameter, ValidationCodes code, object limit)
         {
-            var rule = parameter == null ? Rule(method) : Rule(method, parameter);
+            var rule = Rule(method, parameter);
 
             var result = Assert.Single(rule.ValidateRule(new Holder { Value = value }));
 
@@ -167,7 +175,7 @@ namespace VALNEVIK.Huxley.ValidationFramework.Tests
         [InlineData("StringRequiredLength", "-1")]
         public void LengthRuleWithoutValidLengthThrows(string method, string parameter)
         {
-            var rule = parameter == null ? Rule(method) : Rule(method, parameter);
+            var rule = Rule(method, parameter);
 
             var exception = Assert.Throws<HuxleyApplicationException>(() => rule.ValidateRule(new Holder { Value = "abc" }));
             Assert.Equal(ExceptionCodes.InvalidNumberOfRuleParameters, exception.Code);
@@ -176,7 +184,7 @@ namespace VALNEVIK.Huxley.ValidationFramework.Tests
         [Fact]
         public void RegularExpressionMatchWithoutPatternThrows()
         {
-            Assert.Throws<ArgumentException>(() => Rule("RegularExpressionMatch").ValidateRule(new Holder { Value = "abc" }));
+            Assert.Throws<ArgumentException>(() => Rule("RegularExpressionMatch", null).ValidateRule(new Holder { Value = "abc" }));
         }
     }
 }
