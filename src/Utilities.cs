@@ -31,7 +31,7 @@ namespace VALNEVIK.Huxley.ValidationFramework
                 // requested name, which matches explicitly implemented interface properties such
                 // as "IFoo.Bar" for "Bar".
                 propertyInfo = type.GetProperties(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.NonPublic)
-                    .FirstOrDefault(p => p.GetGetMethod(true).IsFinal && p.GetGetMethod(true).IsPrivate && p.Name.EndsWith(propertyName));
+                    .FirstOrDefault(p => p.GetGetMethod(true) != null && p.GetGetMethod(true).IsFinal && p.GetGetMethod(true).IsPrivate && p.Name.EndsWith(propertyName));
 
                 if (propertyInfo == null)
                 { 

@@ -26,6 +26,9 @@ namespace VALNEVIK.Huxley.ValidationFramework.Tests
         private class Derived : Base
         {
             public string Own { get; set; } = "own";
+
+            // A non-public write-only property has no getter for the explicit-property fallback.
+            private string Note { set { } }
         }
 
         private static bool SetsWarning(object businessObject, BusinessRuleArgs e)
