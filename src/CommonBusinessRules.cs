@@ -181,17 +181,17 @@ namespace VALNEVIK.Huxley.ValidationFramework
       try
       {
         // We must have a rule (parsed successfully) that has one paramater called length
-        var ruleCount = e.Rule.Parameters.Count();
-        if (ruleCount < 1)
+        var parameterCount = e.Rule.Parameters.Count();
+        if (parameterCount < 1)
         {
           throw new Exception();
         }
 
         // A single parameter is used whatever its name. With several, the one named "Length"
         // (case-insensitive) is used, and First throws if none has that name.
-        var rule = ruleCount == 1 ? e.Rule.Parameters.First() : e.Rule.Parameters.First(x => string.Compare(x.Name, "Length", true) == 0);
+        var lengthParameter = parameterCount == 1 ? e.Rule.Parameters.First() : e.Rule.Parameters.First(x => string.Compare(x.Name, "Length", true) == 0);
 
-        var maxLength = int.Parse(rule.Value);
+        var maxLength = int.Parse(lengthParameter.Value);
         if (maxLength < 0)
           throw new Exception();
 
@@ -232,18 +232,18 @@ namespace VALNEVIK.Huxley.ValidationFramework
         }
 
         // Only the first parameter is read, whatever its name.
-        var requiredLenth = int.Parse(e.Rule.Parameters.First().Value);
-        if (requiredLenth < 0)
+        var requiredLength = int.Parse(e.Rule.Parameters.First().Value);
+        if (requiredLength < 0)
           throw new Exception();
 
         // A required length of 0 turns the check off and any string passes, including a non-empty
         // one.
-        if (requiredLenth != 0)
+        if (requiredLength != 0)
         {
-          if (string.IsNullOrEmpty(stringValue) || stringValue.Length != requiredLenth)
+          if (string.IsNullOrEmpty(stringValue) || stringValue.Length != requiredLength)
           {
             e.Result.Code = SetResultCode(e.Rule.ValidationCode, ValidationCodes.StringRequiredLength);
-            e.Result.Parameters = new object[] { requiredLenth };
+            e.Result.Parameters = new object[] { requiredLength };
             return false;
           }
         }
@@ -282,17 +282,17 @@ namespace VALNEVIK.Huxley.ValidationFramework
           throw new Exception();
         }
 
-        var requiredLenth = int.Parse(e.Rule.Parameters.First().Value);
-        if (requiredLenth < 0)
+        var requiredLength = int.Parse(e.Rule.Parameters.First().Value);
+        if (requiredLength < 0)
           throw new Exception();
 
         // A minimum of 0 passes every string.
-        if (requiredLenth > 0)
+        if (requiredLength > 0)
         {
-          if (string.IsNullOrEmpty(stringValue) || stringValue.Length < requiredLenth)
+          if (string.IsNullOrEmpty(stringValue) || stringValue.Length < requiredLength)
           {
             e.Result.Code = SetResultCode(e.Rule.ValidationCode, ValidationCodes.BusinessRuleStringMinLength);
-            e.Result.Parameters = new object[] {requiredLenth};
+            e.Result.Parameters = new object[] {requiredLength};
             return false;
           }
         }
@@ -1208,9 +1208,9 @@ namespace VALNEVIK.Huxley.ValidationFramework
     /// The rule's own configured code wins. The method's default code is used only when the rule
     /// leaves its code as Invalid.
     /// </summary>
-    private static ValidationCodes SetResultCode(ValidationCodes newCode, ValidationCodes orginalCode)
+    private static ValidationCodes SetResultCode(ValidationCodes newCode, ValidationCodes originalCode)
     {
-      return newCode == ValidationCodes.Invalid ? orginalCode : newCode;
+      return newCode == ValidationCodes.Invalid ? originalCode : newCode;
     }
 
     #region Unifier Validation
