@@ -58,9 +58,9 @@ namespace VALNEVIK.Huxley.ValidationFramework
         /// <param name="type"> The rule type. </param>
         /// <param name="useFunctionSeverity"> Whether to use Severity determined by rule function. 
         /// Otherwise, use the rule's Severity </param>
-        /// <param name="ruleKeyName"> A unique validation code for this instance of the business rule</param>
+        /// <param name="validationCode"> A unique validation code for this instance of the business rule</param>
         public BusinessRule(BusinessRuleHandler ruleHandler, Severity severity, string propertyName, string ruleDescription, RuleType type,
-            ValidationCodes ruleKeyName, bool useFunctionSeverity = false)
+            ValidationCodes validationCode, bool useFunctionSeverity = false)
         {
             // A null handler leaves Name, RuleTag and IsServerIndependent unset, so the
             // parameterless constructor yields a rule that IsRuleValid rejects until the XML
@@ -78,12 +78,12 @@ namespace VALNEVIK.Huxley.ValidationFramework
                 // ReflectedType is the type the delegate's method was taken from; only handlers
                 // from CommonBusinessRules get a class-qualified tag, so tags from other classes
                 // can collide if method names match.
-                var ruleClassDescriptor = methodInfo.ReflectedType;
-                RuleTag = ruleClassDescriptor == typeof(CommonBusinessRules) ? ruleClassDescriptor.Name + "." + methodName : methodName;
+                var ruleClassType = methodInfo.ReflectedType;
+                RuleTag = ruleClassType == typeof(CommonBusinessRules) ? ruleClassType.Name + "." + methodName : methodName;
                 // A rule counts as server independent only when it comes from CommonBusinessRules
                 // and its method, including inherited attributes, carries no
                 // ServerDependentValidationAttribute.
-                IsServerIndependent = ruleClassDescriptor == typeof(CommonBusinessRules)
+                IsServerIndependent = ruleClassType == typeof(CommonBusinessRules)
                     && !methodInfo.GetAttributes<ServerDependentValidationAttribute>(true).Any();
             }
 
@@ -96,7 +96,7 @@ namespace VALNEVIK.Huxley.ValidationFramework
             Description = ruleDescription;
             RuleType = type;
             IsActive = true;
-            ValidationCode = ruleKeyName;
+            ValidationCode = validationCode;
             // When false, the rule's own Severity overwrites whatever the handler set on untouched
             // results in ValidateRule.
             _useFunctionSeverity = useFunctionSeverity;
@@ -267,13 +267,13 @@ namespace VALNEVIK.Huxley.ValidationFramework
 
             // The args start with one empty result, so a handler that reports nothing still yields
             // one result.
-            var businessRuleParams = new BusinessRuleArgs(this, companyFile, dataSession, context);
+            var businessRuleArgs = new BusinessRuleArgs(this, companyFile, dataSession, context);
 
             try
             {
                 // Only NullReferenceException is rewrapped; any other exception from the handler
                 // passes through unchanged.
-                RuleHandler(businessObject, businessRuleParams);
+                RuleHandler(businessObject, businessRuleArgs);
             }
             catch (NullReferenceException nullRefException)
             {
@@ -307,7 +307,7 @@ namespace VALNEVIK.Huxley.ValidationFramework
                 throw new NullReferenceException(errorDetails);
             }
             
-            foreach (var validationResult in businessRuleParams.Results)
+            foreach (var validationResult in businessRuleArgs.Results)
             {
                 // Associated given business object, property, severity with any results
                 if (validationResult.BusinessObject == null)
@@ -322,7 +322,7 @@ namespace VALNEVIK.Huxley.ValidationFramework
             }
 
             // Returns the args' own list, so the results stay open to change by the caller.
-            return businessRuleParams.Results;
+            return businessRuleArgs.Results;
         }
 
         /// <summary>

@@ -13,9 +13,9 @@ namespace VALNEVIK.Huxley.ValidationFramework
         /// Throws if target is null, and also if no matching property exists, because FindProperty
         /// then returns null.
         /// </summary>
-        public static object GetPropertyValue(this object target, string methodName)
+        public static object GetPropertyValue(this object target, string propertyName)
         {
-            var property = FindProperty(target.GetType(), methodName);
+            var property = FindProperty(target.GetType(), propertyName);
             return property.GetValue(target, null);
         }
 
