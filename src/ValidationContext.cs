@@ -21,7 +21,7 @@ namespace VALNEVIK.Huxley.ValidationFramework
     public class ValidationContext : IValidationContext
     {
         private IIntCompanyPreferences _preferences;
-        private IUserPreferences _userpreferences;
+        private IUserPreferences _userPreferences;
         private IAccountingProperties _accountingProperties;
         private IEnumerable<IAccountTreeNodeSummary> _accountTreeSummary;
         private IEnumerable<IDefaultAccountSetting> _defaultAccounts;
@@ -31,7 +31,7 @@ namespace VALNEVIK.Huxley.ValidationFramework
 
         private readonly Dictionary<string, object> _cache = new Dictionary<string, object>();
 
-        private readonly IdentityMapper objects = new IdentityMapper();
+        private readonly IdentityMapper _identityMapper = new IdentityMapper();
 
         private readonly ExistenceMapper _existenceMapper = new ExistenceMapper(); 
 
@@ -51,14 +51,14 @@ namespace VALNEVIK.Huxley.ValidationFramework
         {
             // An object already in the identity map is returned without a service call, so
             // injected objects take precedence over stored data.
-            var outObj = objects.GetObjectByTypeAndId<TObject>(id);
+            var outObj = _identityMapper.GetObjectByTypeAndId<TObject>(id);
             
             if (outObj == null)
             {
                 outObj = ((ISAPIBusinessObjectService<TObject>)CompanyFile.Application.CreateService<TService>(CompanyFile)).GetItemById(session, id);
                 // A null result from GetItemById is not cached, so a missing id is fetched again
                 // on every call.
-                objects.Add(outObj);
+                _identityMapper.Add(outObj);
                 return outObj;
             }
 
@@ -71,7 +71,7 @@ namespace VALNEVIK.Huxley.ValidationFramework
         {
             // An object held in the identity map counts as existing, even if an existence entry
             // for the same id says false.
-            var outObj = objects.GetObjectByTypeAndId<TObject>(id);
+            var outObj = _identityMapper.GetObjectByTypeAndId<TObject>(id);
 
             if (outObj == null)
             {
@@ -105,7 +105,7 @@ namespace VALNEVIK.Huxley.ValidationFramework
         public void InjectObjectIntoContext<TObject>(TObject @object)
             where TObject : class, IAggregateRoot
         {
-            objects.Add(@object);
+            _identityMapper.Add(@object);
         }
 
         /// <summary>
@@ -114,7 +114,7 @@ namespace VALNEVIK.Huxley.ValidationFramework
         /// </summary>
         public IIntCompanyPreferences Preferences => _preferences ??= CompanyFile.Application.CreateService<ICompanyPreferencesService>(CompanyFile).GetPreferences() as IIntCompanyPreferences;
 
-        public IUserPreferences UserPreferences => _userpreferences ??= CompanyFile.Application.
+        public IUserPreferences UserPreferences => _userPreferences ??= CompanyFile.Application.
                     CreateService<IUserPreferencesService>(CompanyFile)
                     .GetPreferences(CompanyFile.CurrentUser.Id);
 
