@@ -1,6 +1,7 @@
 #region
 
 using System;
+using System.Data.SqlTypes;
 using System.Linq;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core;
@@ -1166,8 +1167,9 @@ namespace VALNEVIK.Huxley.ValidationFramework
     {
       var dateValue = (DateTime?) businessObject.GetPropertyValue(e.Rule.PropertyName);
 
-      // Null passes. Only a present date with a year before 1753 fails.
-      if (dateValue.HasValue && dateValue.Value.Year < 1753)
+      // Null passes. Only a present date with a year before 1753, the first year that SqlDateTime
+      // holds, fails.
+      if (dateValue.HasValue && dateValue.Value.Year < SqlDateTime.MinValue.Value.Year)
       {
         e.Result.Code = SetResultCode(e.Rule.ValidationCode, ValidationCodes.BusinessRuleDateTimeInvalid);
         return false;
