@@ -17,9 +17,9 @@ namespace VALNEVIK.Huxley.ValidationFramework
         {
             // Without a setter, each Type element is appended to this preconstructed list during
             // deserialization.
-            get { return _ruleInfos; }
+            get { return _collections; }
         }
 
-        private readonly List<TypedRuleCollection> _ruleInfos = new List<TypedRuleCollection>();
+        private readonly List<TypedRuleCollection> _collections = new List<TypedRuleCollection>();
     }
 }
